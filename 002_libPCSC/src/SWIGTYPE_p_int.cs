@@ -1,0 +1,20 @@
+using System;
+using System.Runtime.InteropServices;
+
+public class SWIGTYPE_p_int {
+  internal SWIGTYPE_p_int(IntPtr cPtr,bool futureUse) {
+    swigCPtr=new HandleRef(this,cPtr);
+  }
+  protected SWIGTYPE_p_int() {
+    swigCPtr=new HandleRef(null,IntPtr.Zero);
+  }
+  internal static HandleRef getCPtr(SWIGTYPE_p_int obj) {
+    if ( obj != null )
+      return obj.swigCPtr;
+    return new HandleRef(null,IntPtr.Zero);
+  }
+  public int GetValue() {
+    return Marshal.ReadInt32(swigCPtr.Handle);
+  }
+  private HandleRef swigCPtr;
+}
