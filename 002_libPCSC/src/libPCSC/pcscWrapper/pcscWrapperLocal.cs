@@ -669,7 +669,7 @@ namespace libPCSC.pcscWrapper
 
                     rc[i].ATR = new byte[(int)rgReaderStates[i].cbAtr];
                     for (int ii = 0; ii < (long)rgReaderStates[i].cbAtr; ii++)
-                        rc[i].bATR[ii] = rgReaderStates[i].rgbAtr[ii];
+                        rc[i].ATR[ii] = rgReaderStates[i].rgbAtr[ii];
                     rc[i].Reader = rgReaderStates[i].szReader;
                     rc[i].OldState = rgReaderStates[i].dwCurrentState;
                     rc[i].NewState = rgReaderStates[i].dwEventState;
@@ -848,7 +848,7 @@ namespace libPCSC.pcscWrapper
 
             UIntPtr ret;
             // try to connect in appropriate protocol
-            ret = this.Connect(hContext, sReader, (UIntPtr)(int)PCSC_SHARE.SHARED, ref dProtocol);
+            ret = this.Connect(hContext, sReader, (UIntPtr)(int)SCARD_ShareMode.SCARD_SHARE_SHARED, ref dProtocol);
 
             if (ReturnValues.IsRet(ret, PCSC_RETURN.SCARD_S_SUCCESS))
             {
@@ -931,12 +931,12 @@ namespace libPCSC.pcscWrapper
 
             // select the protocol control information for the active protocol
             SCARD_IO_REQUEST sRecv;
-            if (dwProtocol == (UIntPtr)(int)Protocols.T1 || dwProtocol == (UIntPtr)(int)Protocols.RAW)
+            if (dwProtocol == (UIntPtr)(int)Protocols.SCARD_PROTOCOL_T1 || dwProtocol == (UIntPtr)(int)Protocols.SCARD_PROTOCOL_RAW)
             {
                 sSend = SCARD_IO_REQUEST.T1;
                 sRecv = SCARD_IO_REQUEST.T1;
             }
-            else if (dwProtocol == (UIntPtr)(int)Protocols.T0)
+            else if (dwProtocol == (UIntPtr)(int)Protocols.SCARD_PROTOCOL_T0)
             {
                 sSend = SCARD_IO_REQUEST.T0;
                 sRecv = SCARD_IO_REQUEST.T0;
