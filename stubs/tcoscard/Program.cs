@@ -489,8 +489,8 @@ namespace tcoscard
         if (ef == null || ef.Transparent || nr < 1 || nr > ef.Records.Count || (k[i] = Num(ef.Records[nr - 1])) < 2)
           return Sw(0x6A88);
       }
-      // the key's PIN: 83 01 ref in the access rule after the A0 template (00 = the card PIN 01)
-      int at = Enumerable.Range(2 + keyd[1], Math.Max(0, keyd.Length - keyd[1] - 4)).FirstOrDefault(i => keyd[i] == 0x83 && keyd[i + 1] == 0x01);
+      // the key's PIN: 83 01 ref in the A4 access rule of the key-D record (00 = the card PIN 01)
+      int at = Enumerable.Range(5, keyd.Length - 7).FirstOrDefault(i => keyd[i - 5] == 0xA4 && keyd[i] == 0x83 && keyd[i + 1] == 0x01);
       byte pinRef = at > 0 && keyd[at + 2] != 0 ? keyd[at + 2] : (byte)0x01;
       Pin pin = FindPin(pinRef, df);
       if (pin == null || !pin.Verified)
