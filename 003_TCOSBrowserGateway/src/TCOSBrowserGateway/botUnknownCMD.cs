@@ -199,7 +199,7 @@ namespace TCOSBrowserGateway
                 return BrowserCmdFactory.constructErrorComm(this.myData, ex.Message);
             } // End Catch
 
-            return BrowserCmdFactory.constructResponse(this.myData, BrowserCmdFactory.ERROR_SUCCESS);
+            return BrowserCmdFactory.constructResponse(this.myData, BrowserCmdFactory.ERROR_SUCCESS, jdata);
         } // End Function proceed
 
     } // End Class reConnectCMD : CardBrowserCMD
@@ -340,7 +340,7 @@ namespace TCOSBrowserGateway
             } // End if (myCard == null) 
             try
             {
-                if (((JObject)this.myData["payload"]).ToString() == null)
+                if (((JArray)this.myData["payload"]).ToString() == null)
                 {
                     return BrowserCmdFactory.constructErrorParam(this.myData);
                 } // End if (((JObject)this.myData["payload"]).ToString() == null) 

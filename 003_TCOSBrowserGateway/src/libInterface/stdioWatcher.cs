@@ -68,17 +68,15 @@ namespace libInterface
 
             int len = le2int(buf);
 
-            char[] readBuffer = new char[System.BitConverter.ToInt32(buf, 0)];
-            int i = 0;
-            using (StreamReader sr = new StreamReader(stdin))
+            // read exactly the message: a next message may already be waiting behind it
+            byte[] readBuffer = new byte[len];
+            int i = 0, n;
+            while (i < len && (n = stdin.Read(readBuffer, i, len - i)) > 0)
             {
-                while (sr.Peek() >= 0)
-                {
-                    readBuffer[i++] = (char)sr.Read();
-                }
+                i += n;
             }
 
-            return readBuffer;
+            return Encoding.UTF8.GetChars(readBuffer, 0, i);
         } // End Function ReadStdIN 
 
 
