@@ -256,7 +256,7 @@ namespace libInterface
             {
                 myCard.BeginTransaction();
                 //Die zu lesende Datei selektieren
-                if (!myCard.SelectFilePath(sPath, eFileInfo.FMD).Success)
+                if (!myCard.SelectFilePath(sPath, eFileInfo.FileInfo_FMD).Success)
                 {
                     return null;
                 }
@@ -661,7 +661,7 @@ namespace libInterface
                     return suc;
                 }
                 //Schreiben des Zertifkats in die Datei
-                return myCard.updateRecord(RNR, Cert.RawData);
+                return myCard.updateRecordIntNr(RNR, Cert.RawData);
             }
             catch (Exception)
             {
@@ -1131,7 +1131,7 @@ namespace libInterface
 
                 //select public key
 
-                CardResponse cResp = myCard.SelectFilebyID(FIDPublic, eFileInfo.FCI);
+                CardResponse cResp = myCard.SelectFilebyID(FIDPublic, eFileInfo.FileInfo_FCI);
                 if (!cResp.Success)
                 {
                     return false;
@@ -1207,7 +1207,7 @@ namespace libInterface
                 if (bUpdate)
                 {
                     bool bRetVal = false;
-                    cResp = myCard.SelectFilebyID(FID, eFileInfo.FCI);
+                    cResp = myCard.SelectFilebyID(FID, eFileInfo.FileInfo_FCI);
                     if (cResp == null) { return false; }
                     //Dateigröße bestimmen
                     FCP fcp = myCard.getFCPFromData(cResp.Response);
@@ -1308,7 +1308,7 @@ namespace libInterface
             if (bUpdate)
             {
                 bool bRetVal = false;
-                CardResponse cResp = myCard.SelectFilebyID(FID, eFileInfo.FCI);
+                CardResponse cResp = myCard.SelectFilebyID(FID, eFileInfo.FileInfo_FCI);
                 if (cResp == null) { return false; }
                 //Dateigröße bestimmen
                 FCP fcp = myCard.getFCPFromData(cResp.Response);

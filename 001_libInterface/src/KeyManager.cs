@@ -285,20 +285,20 @@ namespace libInterface
         libSmartCard.Types.FCP fcp = card.createBinaryFCP((short)pCertificate.RawData.Length,
                                                                 (ushort)SBConvert.HexStringToInt(myKeyInfo.CertificateFile),
                                                                 0,
-                                                                libSmartCard.Types.LifeCycleStatus.Activated,
-                                                                libSmartCard.Types.InternalFileType.TransparentBinaryFile,
+                                                                libSmartCard.Types.LifeCycleStatus.Operational_Activated,
+                                                                libSmartCard.Types.InternalFileType.WorkEF,
                                                                 false,
                                                                 false,
                                                                 card.getMajorVersion() == 2 ? libSmartCard.Types.ACL.TCOS2_ALL : libSmartCard.Types.ACL.TCOS3_ALL);
 
         if ((res = CertificateManager.writeCertificateToNewFile(pCertificate, card, myKeyInfo.Aid, myKeyInfo.CertificateFile, fcp)).Success)
         {
-          FL.Log(StringTable.GetString233(), LogLevel.debug);
+          FL.Log(StringTable.GetString233(), LogLevel.Debug);
           result = true;
         }
         else
         {
-          FL.Log(StringTable.GetString234(), LogLevel.error);
+          FL.Log(StringTable.GetString234(), LogLevel.Error);
         }
       }
       else //other file
@@ -310,12 +310,12 @@ namespace libInterface
 
         if (res.Success)
         {
-          FL.Log(StringTable.GetString233(), LogLevel.debug);
+          FL.Log(StringTable.GetString233(), LogLevel.Debug);
           result = true;
         }
         else
         {
-          FL.Log(StringTable.GetString234(), LogLevel.error);
+          FL.Log(StringTable.GetString234(), LogLevel.Error);
         }
       }
       return result;
@@ -338,12 +338,12 @@ namespace libInterface
 
         if (res.Success)
         {
-          FL.Log(StringTable.GetString235(), LogLevel.debug);
+          FL.Log(StringTable.GetString235(), LogLevel.Debug);
           result = true;
         }
         else
         {
-          FL.Log(StringTable.GetString236(), LogLevel.error);
+          FL.Log(StringTable.GetString236(), LogLevel.Error);
           deleteCertificate(myKeyInfo);
         }
       }
@@ -359,13 +359,13 @@ namespace libInterface
           res = insertKeysKeyDFile(myKeyInfo, new RSAKeyData(), myKeys, null);
           if (res.Success == true)
           {
-            FL.Log(StringTable.GetString235(), LogLevel.debug);
+            FL.Log(StringTable.GetString235(), LogLevel.Debug);
             result = true;
           }
         }
         else
         {
-          FL.Log(StringTable.GetString236(), LogLevel.error);
+          FL.Log(StringTable.GetString236(), LogLevel.Error);
           deleteCertificate(myKeyInfo);
         }
       }
@@ -383,7 +383,7 @@ namespace libInterface
     {
       if (k == null || myP12 == null)
       {
-        FL.Log(StringTable.GetString237(), LogLevel.critical);
+        FL.Log(StringTable.GetString237(), LogLevel.Error);
         return false;
       }
 
@@ -394,12 +394,12 @@ namespace libInterface
         //// Check if TCOS 3.0 Version 1.4
         if (card.getMajorVersion() == 3 && card.getMinorVersion() == 4)
         {
-          FL.Log(StringTable.GetString238(), LogLevel.information);
+          FL.Log(StringTable.GetString238(), LogLevel.Info);
         }
         else
         {
-          FL.Log(StringTable.GetString239(), LogLevel.debug);
-          FL.Log(StringTable.GetString240(), LogLevel.debug);
+          FL.Log(StringTable.GetString239(), LogLevel.Debug);
+          FL.Log(StringTable.GetString240(), LogLevel.Debug);
           if (k.Importable(myP12) == true)
           {
             res = writeCert(k, myP12);
@@ -412,7 +412,7 @@ namespace libInterface
       }
       catch (Exception e)
       {
-        FL.Log(StringTable.GetString241() + e.Message, LogLevel.error);
+        FL.Log(StringTable.GetString241() + e.Message, LogLevel.Error);
       }
       finally
       {
@@ -454,12 +454,12 @@ namespace libInterface
 
       if (res.Success)
       {
-        FL.Log(StringTable.GetString235(), LogLevel.debug);
+        FL.Log(StringTable.GetString235(), LogLevel.Debug);
         result = true;
       }
       else
       {
-        FL.Log(StringTable.GetString236(), LogLevel.error);
+        FL.Log(StringTable.GetString236(), LogLevel.Error);
       }
         return result;
     }
@@ -600,7 +600,7 @@ namespace libInterface
         {
           comparebytes = new byte[] { 0xA0, 0x03, 0x83, 0x01, 0xFE };
           response = card.searchRecord(comparebytes);
-          if (response.Success == true && (response.SW & 0xFFFF) == 0x9000 && response.Response.Length >= 1)
+          if (response.Success == true && (response.SW & 0xFFFF) == 0x9000 && response.Response != null)
             return card.updateRecord(response.Response[0], message).Success;
           return card.appendRecord(message).Success;
         }
@@ -681,7 +681,7 @@ namespace libInterface
                                                         0x06, 0x00,
                                                         libSmartCard.Types.FileDescriptor.RSAKey,
                                                         libSmartCard.Types.LifeCycleStatus.PersonalizationMode,
-                                                        libSmartCard.Types.InternalFileType.TransparentBinaryFile,
+                                                        libSmartCard.Types.InternalFileType.WorkEF,
                                                         true,
                                                         false,
                                                         new libSmartCard.Types.ACL(new byte[] { 0x84, 0x01, 0xE4, 0x90, 0x00 }));
@@ -710,7 +710,7 @@ namespace libInterface
                                                         0x06, 0x00,
                                                         libSmartCard.Types.FileDescriptor.RSAKey,
                                                         libSmartCard.Types.LifeCycleStatus.PersonalizationMode,
-                                                        libSmartCard.Types.InternalFileType.TransparentBinaryFile,
+                                                        libSmartCard.Types.InternalFileType.WorkEF,
                                                         false,
                                                         false,
                                                         new libSmartCard.Types.ACL(new byte[] { 0x84, 0x01, 0xB2, 0x84, 0x01, 0xB3, 0x84, 0x01, 0xE4, 0x90, 0x00 }));
@@ -884,7 +884,7 @@ namespace libInterface
           result = myCard.SelectApplicationbyAppID(AID);
         if (!bSelectAID || result.Success)
         {
-          result = myCard.SelectFilebyID(PublicKeyFile, libPCSC.eFileInfo.Flie);
+          result = myCard.SelectFilebyID(PublicKeyFile, libPCSC.eFileInfo.FileInfo_FCP);
           if (result.Success)
           {
             libSmartCard.Types.FCP FCP = myCard.getFCPFromData(result.Response);

@@ -113,7 +113,7 @@ namespace libInterface
             }
             if ((returnValue != UIFunctions.LoginReturn.CheckReader && returnValue != UIFunctions.LoginReturn.CheckCard) && myCard.Connected)
             {
-                if (returnValue == UIFunctions.LoginReturn.Sucess)
+                if (returnValue == UIFunctions.LoginReturn.OK)
                 {
                     PinEntered();
                     this.loggedIn = true;

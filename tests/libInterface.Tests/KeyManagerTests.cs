@@ -1,0 +1,57 @@
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using libSmartCard;
+using libSmartCard.UI;
+using libSmartCard.Utility;
+using Xunit;
+
+namespace libInterface.Tests
+{
+    [Collection("Card")]
+    public class KeyManagerTests
+    {
+        private readonly CardFixture fx;
+
+        public KeyManagerTests(CardFixture fixture)
+        {
+            fx = fixture;
+        }
+
+        [Fact]
+        public void ImportP12WritesKeyAndCertificateThatTheCardSignsWith()
+        {
+            X509Certificate2 p12 = new X509Certificate2(CardFixture.MakeP12("Imported Key", "pw"), "pw", X509KeyStorageFlags.Exportable);
+            KeyInfo k = KeyInfo.getKeyConfiguration(fx.Version)[1];
+            KeyManager manager = new KeyManager(fx.Card, Languages.English);
+            manager.deleteComplete(k);
+
+            Assert.False(manager.importP12(k, new X509Certificate2(p12.RawData)));
+            Assert.True(manager.importP12(k, p12));
+            Assert.Equal(p12.RawData, new CertificateManager(fx.Card, Languages.English, null).LoadCert(k).RawData);
+
+            PinRuleReturnValue rule;
+            Assert.Equal(UIFunctions.LoginReturn.OK, UIFunctions.doPinLogin(1, "Card PIN", fx.Card, UIFunctions.LoginAllowed.LogoutDontLogin, UIFunctions.LoginRequired.LoginBad, CardFixture.Pin, false, out rule));
+            fx.Card.SelectApplicationbyAppID(k.Aid);
+            Assert.True(fx.Card.MSESet(0, k.IdLocal, 0x84, 0x41, 0xB6, false).Success);
+            byte[] hash = SHA256.Create().ComputeHash(new byte[] { 1, 2, 3 });
+            byte[] digestInfo = SBConvert.HexStringToByte("3031300D060960864801650304020105000420").Concat(hash).ToArray();
+            CardResponse signature = fx.Card.SignData(digestInfo, false);
+
+            Assert.True(p12.GetRSAPublicKey().VerifyHash(hash, signature.Response, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+        }
+
+        [Fact]
+        public void ReadPublicKeyDataGivesTheKeyOfTheCertificate()
+        {
+            KeyInfo k = KeyInfo.getKeyConfiguration(fx.Version)[0];
+            byte[] inCert = new CertificateManager(fx.Card, Languages.English, null).LoadCert(k).PublicKey.EncodedKeyValue.RawData;
+
+            byte[] tcos = KeyManager.ReadPublicKeyData(fx.Card, k);
+
+            Assert.Equal(KeyManager.getTCOSPublicFromPublicKey(inCert), tcos);
+            Assert.Equal(inCert, KeyManager.getPublicFromTCOSPublicKey(tcos, k, false));
+            Assert.Equal(new byte[] { 0 }.Concat(inCert), KeyManager.getPublicFromTCOSPublicKey(tcos, k, true));
+        }
+    }
+}
