@@ -378,7 +378,7 @@ namespace libInterface
                     return false;
                 }
                 //Die ersten Bytes einlesen
-                CardResponse cr = myCard.readBinaryFile(0x03);
+                CardResponse cr = myCard.readBinaryFile();
                 //Bei einem Fehler mit null zurück kehren
                 if (!cr.Success)
                 {

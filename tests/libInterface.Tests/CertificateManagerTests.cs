@@ -26,6 +26,15 @@ namespace libInterface.Tests
         }
 
         [Fact]
+        public void CertThereOnlyForACertificateFile()
+        {
+            Assert.True(CertificateManager.CertThere(fx.Card, CardFixture.AID, "C002"));
+            // the card number (EF.GDO, found from the DF) and a file that does not exist
+            Assert.False(CertificateManager.CertThere(fx.Card, CardFixture.AID, "2F02"));
+            Assert.False(CertificateManager.CertThere(fx.Card, CardFixture.AID, "C0EE"));
+        }
+
+        [Fact]
         public void CertGeneratorUnwrapsHiddenAndPaddedCertificates()
         {
             byte[] raw = CertificateManager.LoadCert(fx.Card, CardFixture.AID, "C002").RawData;
