@@ -7,7 +7,7 @@ namespace libSmartCard.UI
 {
     /// <summary>
     /// dialog asking for one or more PINs / passwords in masked text boxes (txtPin0, txtPin1, ...);
-    /// OK only closes it when each entry keeps its lengths and the PIN rules
+    /// OK only closes it when each entry keeps its lengths
     /// </summary>
     public class PasswordEnter : Form
     {
@@ -15,24 +15,21 @@ namespace libSmartCard.UI
         private int[] minLen;
         private int[] maxLen;
         private bool repeatLast;
-        private string configPath;
 
         /// <summary>
         /// asks for one password of any length
         /// </summary>
-        public PasswordEnter(string sTitle) : this(sTitle, new string[] { UIFunctions.gr.mPassword_t() }, new int[] { 0 }, new int[] { short.MaxValue }, false, null)
+        public PasswordEnter(string sTitle) : this(sTitle, new string[] { UIFunctions.gr.mPassword_t() }, new int[] { 0 }, new int[] { short.MaxValue }, false)
         {
         }
 
         /// <param name="Labels">one label per text box</param>
         /// <param name="bRepeatLast">the last box repeats the one before it</param>
-        /// <param name="sConfigPath">where the PIN rules file is, null: lengths only</param>
-        internal PasswordEnter(string sTitle, string[] Labels, int[] MinLen, int[] MaxLen, bool bRepeatLast, string sConfigPath)
+        internal PasswordEnter(string sTitle, string[] Labels, int[] MinLen, int[] MaxLen, bool bRepeatLast)
         {
             minLen = MinLen;
             maxLen = MaxLen;
             repeatLast = bRepeatLast;
-            configPath = sConfigPath;
             InitializeComponent(Labels);
             this.Text = sTitle;
             RuleResult = new PinRuleReturnValue(null, PinVerifyReturn.ERR_UNDEFINED);
@@ -66,7 +63,7 @@ namespace libSmartCard.UI
         {
             for (int i = 0; i < txtPins.Length; i++)
             {
-                RuleResult = PinRuleReturnValue.Check(txtPins[i].Text, minLen[i], maxLen[i], configPath);
+                RuleResult = PinRuleReturnValue.Check(txtPins[i].Text, minLen[i], maxLen[i]);
                 if (RuleResult.Result != PinVerifyReturn.OK)
                 {
                     lblInfo.Text = RuleResult.Message;

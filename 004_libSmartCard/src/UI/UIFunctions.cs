@@ -52,7 +52,6 @@ namespace libSmartCard.UI
         /// <summary>
         /// PIN login (VERIFY) with the PIN asked in a dialog or entered on the pin pad
         /// </summary>
-        /// <param name="bIgnoreRules">true: only the lengths are checked, not the rules file in sConfigPath</param>
         public static LoginReturn doPinLogin(byte PinNr, string sPinName, SmartCard sc, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, bool bIgnoreRules, out PinRuleReturnValue RuleResult)
         {
             short statusword;
@@ -61,7 +60,7 @@ namespace libSmartCard.UI
 
         public static LoginReturn doPinLogin(byte PinNr, string sPinName, SmartCard sc, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, bool bIgnoreRules, out PinRuleReturnValue RuleResult, out short statusword)
         {
-            return pinCommand(0x20, 0x00, PinNr, sc, gr.mLoginTitle_t() + sPinName, new string[] { sPinName }, new int[] { iMinLen }, new int[] { iMaxLen }, "", bPinPad, bIgnoreRules ? null : sConfigPath, out RuleResult, out statusword);
+            return pinCommand(0x20, 0x00, PinNr, sc, gr.mLoginTitle_t() + sPinName, new string[] { sPinName }, new int[] { iMinLen }, new int[] { iMaxLen }, "", bPinPad, out RuleResult, out statusword);
         }
 
         /// <summary>
@@ -83,7 +82,7 @@ namespace libSmartCard.UI
         public static LoginReturn doPinChange(byte PinNr, string sPinName, SmartCard sc, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, out PinRuleReturnValue RuleResult, out short statusword)
         {
             return pinCommand(0x24, 0x00, PinNr, sc, gr.mChangeTitle_t() + sPinName, new string[] { sPinName, gr.mNew_t() + sPinName, gr.mRepeatNew_t() + sPinName },
-                new int[] { iMinLen, iMinLen, iMinLen }, new int[] { iMaxLen, iMaxLen, iMaxLen }, "", bPinPad, sConfigPath, out RuleResult, out statusword);
+                new int[] { iMinLen, iMinLen, iMinLen }, new int[] { iMaxLen, iMaxLen, iMaxLen }, "", bPinPad, out RuleResult, out statusword);
         }
 
         /// <summary>
@@ -92,7 +91,7 @@ namespace libSmartCard.UI
         public static LoginReturn doPinReset(byte PinNr, string sPinName, string sResetPinName, SmartCard sc, int iResetMinLen, int iResetMaxLen, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, bool bIgnoreRules, out PinRuleReturnValue RuleResult, out short statusword)
         {
             return pinCommand(0x2C, 0x00, PinNr, sc, gr.mResetTitle_t() + sPinName, new string[] { sResetPinName, gr.mNew_t() + sPinName, gr.mRepeatNew_t() + sPinName },
-                new int[] { iResetMinLen, iMinLen, iMinLen }, new int[] { iResetMaxLen, iMaxLen, iMaxLen }, "", bPinPad, bIgnoreRules ? null : sConfigPath, out RuleResult, out statusword);
+                new int[] { iResetMinLen, iMinLen, iMinLen }, new int[] { iResetMaxLen, iMaxLen, iMaxLen }, "", bPinPad, out RuleResult, out statusword);
         }
 
         /// <summary>
@@ -101,7 +100,7 @@ namespace libSmartCard.UI
         public static LoginReturn doPinResetSolo(byte PinNr, string sPinName, SmartCard sc, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, bool bIgnoreRules, out PinRuleReturnValue RuleResult, out short statusword)
         {
             return pinCommand(0x2C, 0x01, PinNr, sc, gr.mResetTitle_t() + sPinName, new string[] { gr.mResetPin_t() + sPinName },
-                new int[] { iMinLen }, new int[] { iMaxLen }, "", bPinPad, bIgnoreRules ? null : sConfigPath, out RuleResult, out statusword);
+                new int[] { iMinLen }, new int[] { iMaxLen }, "", bPinPad, out RuleResult, out statusword);
         }
 
         /// <summary>
@@ -110,7 +109,7 @@ namespace libSmartCard.UI
         public static LoginReturn doPinInit(byte PinNr, string sPinName, string sNullPin, SmartCard sc, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, out PinRuleReturnValue RuleResult, out short statusword)
         {
             return pinCommand(0x24, 0x00, PinNr, sc, gr.mInitTitle_t() + sPinName, new string[] { gr.mNew_t() + sPinName, gr.mRepeatNew_t() + sPinName },
-                new int[] { iMinLen, iMinLen }, new int[] { iMaxLen, iMaxLen }, sNullPin, bPinPad, sConfigPath, out RuleResult, out statusword);
+                new int[] { iMinLen, iMinLen }, new int[] { iMaxLen, iMaxLen }, sNullPin, bPinPad, out RuleResult, out statusword);
         }
 
         #endregion
@@ -121,7 +120,7 @@ namespace libSmartCard.UI
         /// asks for the PINs (more than one box: the last repeats the one before) and sends sPrefix and the PINs as ASCII;
         /// on the pin pad only a single PIN can be entered
         /// </summary>
-        private static LoginReturn pinCommand(byte INS, byte P1, byte PinNr, SmartCard sc, string sTitle, string[] Labels, int[] MinLen, int[] MaxLen, string sPrefix, bool bPinPad, string sConfigPath, out PinRuleReturnValue RuleResult, out short statusword)
+        private static LoginReturn pinCommand(byte INS, byte P1, byte PinNr, SmartCard sc, string sTitle, string[] Labels, int[] MinLen, int[] MaxLen, string sPrefix, bool bPinPad, out PinRuleReturnValue RuleResult, out short statusword)
         {
             RuleResult = new PinRuleReturnValue(null, PinVerifyReturn.ERR_UNDEFINED);
             statusword = 0;
@@ -129,7 +128,7 @@ namespace libSmartCard.UI
             if (bPinPad)
                 return Labels.Length == 1 && sPrefix == "" ? pinPadVerify(sc, bHeader, MinLen[0], MaxLen[0], out statusword) : LoginReturn.CheckReader;
 
-            using (PasswordEnter dlg = new PasswordEnter(sTitle, Labels, MinLen, MaxLen, Labels.Length > 1, sConfigPath))
+            using (PasswordEnter dlg = new PasswordEnter(sTitle, Labels, MinLen, MaxLen, Labels.Length > 1))
             {
                 bool bOk = dlg.ShowDialog() == DialogResult.OK;
                 RuleResult = dlg.RuleResult;

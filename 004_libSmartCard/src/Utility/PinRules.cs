@@ -1,6 +1,3 @@
-using System.IO;
-using System.Text.RegularExpressions;
-
 namespace libSmartCard.Utility
 {
     /// <summary>
@@ -12,7 +9,6 @@ namespace libSmartCard.Utility
         ERR_UNDEFINED,
         ERR_TOO_SHORT,
         ERR_TOO_LONG,
-        ERR_RULE,
         ERR_NOT_EQUAL
     }
 
@@ -21,11 +17,6 @@ namespace libSmartCard.Utility
     /// </summary>
     public class PinRuleReturnValue
     {
-        /// <summary>
-        /// file in the config path: each line (except empty ones and # comments) is a regular expression a PIN must match
-        /// </summary>
-        public const string RulesFile = "PinRules.txt";
-
         public PinRuleReturnValue(string sMessage, PinVerifyReturn Result)
         {
             this.Message = sMessage;
@@ -36,22 +27,14 @@ namespace libSmartCard.Utility
         public PinVerifyReturn Result { get; private set; }
 
         /// <summary>
-        /// checks a PIN against the lengths and, when a config path is given, the rules file there
+        /// checks a PIN against the lengths
         /// </summary>
-        internal static PinRuleReturnValue Check(string sPin, int iMinLen, int iMaxLen, string sConfigPath)
+        internal static PinRuleReturnValue Check(string sPin, int iMinLen, int iMaxLen)
         {
             if (sPin.Length < iMinLen)
                 return new PinRuleReturnValue("The PIN must have at least " + iMinLen + " characters.", PinVerifyReturn.ERR_TOO_SHORT);
             if (sPin.Length > iMaxLen)
                 return new PinRuleReturnValue("The PIN must have at most " + iMaxLen + " characters.", PinVerifyReturn.ERR_TOO_LONG);
-            if (!string.IsNullOrEmpty(sConfigPath) && File.Exists(Path.Combine(sConfigPath, RulesFile)))
-            {
-                foreach (string sRule in File.ReadAllLines(Path.Combine(sConfigPath, RulesFile)))
-                {
-                    if (sRule.Trim() != "" && !sRule.StartsWith("#") && !Regex.IsMatch(sPin, sRule))
-                        return new PinRuleReturnValue("The PIN does not follow the rule " + sRule, PinVerifyReturn.ERR_RULE);
-                }
-            }
             return new PinRuleReturnValue(null, PinVerifyReturn.OK);
         }
     }
