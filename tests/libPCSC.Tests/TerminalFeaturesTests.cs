@@ -8,15 +8,12 @@ namespace libPCSC.Tests
         [Fact]
         public void PinPadControlCodesAreReadFromTheFeatureList()
         {
-            // 06 VERIFY_PIN_DIRECT, 0A (another feature), 07 MODIFY_PIN_DIRECT, in a buffer larger than the answer
+            // 0A (another feature), 06 VERIFY_PIN_DIRECT, in a buffer larger than the answer
             byte[] response = new byte[64];
-            HelperClass.HexStringToByte("0604 42330006 0A04 4233000A 0704 42330007").CopyTo(response, 0);
+            HelperClass.HexStringToByte("0A04 4233000A 0604 42330006").CopyTo(response, 0);
 
-            TerminalFeatures features = new TerminalFeatures(response, (UIntPtr)18);
-
-            Assert.Equal((UIntPtr)0x42330006u, features.VerifyPinDirect);
-            Assert.Equal((UIntPtr)0x42330007u, features.ModifyPinDirect);
-            Assert.Equal(UIntPtr.Zero, new TerminalFeatures(response, (UIntPtr)12).ModifyPinDirect);
+            Assert.Equal((UIntPtr)0x42330006u, new TerminalFeatures(response, (UIntPtr)12).VerifyPinDirect);
+            Assert.Equal(UIntPtr.Zero, new TerminalFeatures(response, (UIntPtr)10).VerifyPinDirect);
         }
     }
 }

@@ -9,17 +9,11 @@ namespace libPCSC
     public class TerminalFeatures
     {
         const byte FEATURE_VERIFY_PIN_DIRECT = 0x06;
-        const byte FEATURE_MODIFY_PIN_DIRECT = 0x07;
 
         /// <summary>
         /// Control code for PIN verification on the reader's pin pad, UIntPtr.Zero if the reader has none
         /// </summary>
         public UIntPtr VerifyPinDirect = UIntPtr.Zero;
-
-        /// <summary>
-        /// Control code for PIN modification on the reader's pin pad, UIntPtr.Zero if the reader has none
-        /// </summary>
-        public UIntPtr ModifyPinDirect = UIntPtr.Zero;
 
         /// <summary>
         /// A reader without features
@@ -46,8 +40,6 @@ namespace libPCSC
 
                 if (Response[i] == FEATURE_VERIFY_PIN_DIRECT)
                     VerifyPinDirect = code;
-                else if (Response[i] == FEATURE_MODIFY_PIN_DIRECT)
-                    ModifyPinDirect = code;
             }
         }
     }
