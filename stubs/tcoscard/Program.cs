@@ -155,7 +155,7 @@ namespace tcoscard
     }
 
     /// <summary>
-    /// Answers one command APDU (short or extended length, chaining with CLA bit 0x10)
+    /// Answers one command APDU (short length, chaining with CLA bit 0x10)
     /// </summary>
     public byte[] Process(byte[] a)
     {
@@ -164,23 +164,13 @@ namespace tcoscard
       byte cla = a[0], ins = a[1], p1 = a[2], p2 = a[3];
       byte[] data = new byte[0];
       int le = 0;
-      bool extended = a.Length > 5 && a[4] == 0;
       if (a.Length == 5)
         le = a[4] == 0 ? 256 : a[4];
-      else if (a.Length > 5 && !extended)
+      else if (a.Length > 5)
       {
         data = a.Skip(5).Take(a[4]).ToArray();
         if (a.Length > 5 + a[4])
           le = a[5 + a[4]] == 0 ? 256 : a[5 + a[4]];
-      }
-      else if (a.Length == 7)
-        le = (a[5] << 8 | a[6]) == 0 ? 65536 : a[5] << 8 | a[6];
-      else if (extended)
-      {
-        int lc = a[5] << 8 | a[6];
-        data = a.Skip(7).Take(lc).ToArray();
-        if (a.Length > 7 + lc)
-          le = (a[7 + lc] << 8 | a[8 + lc]) == 0 ? 65536 : a[7 + lc] << 8 | a[8 + lc];
       }
       if ((cla & 0x6F) != 0)
         return Sw(0x6E00);
@@ -209,11 +199,10 @@ namespace tcoscard
       {
         r = Sw(0x6F00);
       }
-      int max = extended ? 65536 : 256;
-      if (r.Length - 2 > max)
+      if (r.Length - 2 > 256)
       {
-        pending = r.Skip(max).Take(r.Length - 2 - max).ToArray();
-        return Sw(0x6100 | Math.Min(pending.Length, 256) & 0xFF, r.Take(max).ToArray());
+        pending = r.Skip(256).Take(r.Length - 2 - 256).ToArray();
+        return Sw(0x6100 | Math.Min(pending.Length, 256) & 0xFF, r.Take(256).ToArray());
       }
       return r;
     }
@@ -346,12 +335,8 @@ namespace tcoscard
         case 0x00:
           f = fid == 0x3F00 || data.Length == 0 ? mf : Child(curDF, fid, null) ?? (curDF.Parent != null && curDF.Parent.Fid == fid ? curDF.Parent : Child(curDF.Parent, fid, null));
           break;
-        case 0x01:
         case 0x02:
-          f = Child(curDF, fid, p1 == 0x01);
-          break;
-        case 0x03:
-          f = curEF != null ? curDF : curDF.Parent ?? mf;
+          f = Child(curDF, fid, false);
           break;
         case 0x04:
           ForAll(mf, c => { if (f == null && c.Aid != null && c.Aid.SequenceEqual(data)) f = c; });
