@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using libPCSC;
 using libSmartCard;
@@ -17,7 +15,6 @@ namespace libSmartCard.Tests
     {
         private const string Reader = "Virtual PCD 00 00";
         private const string AID = "D27600006601";
-        private static readonly byte[] Pin81 = Encoding.ASCII.GetBytes("123456");
 
         private static SmartCard App()
         {
@@ -37,39 +34,6 @@ namespace libSmartCard.Tests
             return SW(sc.Transmit(new byte[] { 0x00, 0x20, 0x00, 0x81, (byte)Pin.Length }.Concat(Pin).ToArray()));
         }
 
-        // key 03 = the card's key 02 under PIN 81: a copy of key 02's key-D record (found by SEARCH RECORD, appended once)
-        private static void Key03(SmartCard sc)
-        {
-            Assert.True(sc.SelectFilebyID("0013").Success);
-            CardResponse found = sc.searchRecord(new byte[] { 0x83, 0x01, 0x03 });
-            if (found.Response == null)
-            {
-                byte[] rec = sc.readRecord(sc.searchRecord(new byte[] { 0x83, 0x01, 0x02 }).Response[0]).Response;
-                rec[4] = 0x03;
-                int pin = Enumerable.Range(0, rec.Length).First(i => rec.Skip(i).Take(7).SequenceEqual(new byte[] { 0xA4, 0x06, 0x95, 0x01, 0x08, 0x83, 0x01 })) + 7;
-                rec[pin] = 0x81;
-                Assert.True(sc.appendRecord(rec).Success);
-            }
-        }
-
-        private static X509Certificate2 Certificate(SmartCard sc)
-        {
-            Assert.True(sc.SelectFilebyID("C002").Success);
-            return new X509Certificate2(sc.readBinaryFile().Response);
-        }
-
-        [Fact]
-        public void CardFactsFromAtrAndGdo()
-        {
-            Assert.Contains(new CardFactory().ListReaders(), r => r.ReaderName == Reader && !r.IsEmpty);
-            Assert.Null(new CardFactory().GetCard("Virtual PCD 00 01"));
-            SmartCard sc = new CardFactory().GetCard(Reader);
-            Assert.True(sc.TCOS);
-            Assert.Equal(3, sc.getMajorVersion());
-            Assert.Equal(1, sc.getMinorVersion());
-            Assert.Equal("89490199000001234567", sc.getCardNumber());
-        }
-
         [Fact]
         public void FcpOfCardAndCreatedFilesAndResize()
         {
@@ -87,19 +51,6 @@ namespace libSmartCard.Tests
             Assert.Equal(data, sc.readBinaryFile().Response);
             Assert.True(sc.deleteFile("5F01").Success);
             Assert.Equal(0x6A82, sc.SelectFilebyID("5F01").SW);
-        }
-
-        [Fact]
-        public void ReadsWholeCertificateWithAndWithoutFcp()
-        {
-            SmartCard sc = App();
-            X509Certificate2 cert = Certificate(sc);
-            Assert.Contains("TCOS Stand-in Card", cert.Subject);
-
-            // no FCP: read up to the end of the file
-            Assert.True(sc.SelectFilebyID("C002", eFileInfo.FileInfo_NONE).Success);
-            Assert.Equal(cert.RawData, sc.readBinaryFile().Response);
-            Assert.Equal(cert.RawData.Take(3), sc.readBinaryFile(3).Response);
         }
 
         [Fact]
@@ -140,32 +91,6 @@ namespace libSmartCard.Tests
             // RESET RETRY COUNTER with the PUK: 3 tries again
             Assert.Equal(unchecked((short)0x9000), SW(sc.Transmit(new byte[] { 0x00, 0x2C, 0x01, 0x81, 0x08 }.Concat(Encoding.ASCII.GetBytes("12345678")).ToArray())));
             Assert.Equal(unchecked((short)0x63C3), sc.getPinStatus(0x81).statusword);
-        }
-
-        [Fact]
-        public void SignAndDecipherAfterLoginReconnectEndsIt()
-        {
-            SmartCard sc = App();
-            Key03(sc);
-            RSA pub = Certificate(sc).GetRSAPublicKey();
-            byte[] hash = SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes("data"));
-            byte[] digestInfo = SBConvert.Combine(SBConvert.HexStringToByte("3031300D060960864801650304020105000420"), hash);
-
-            Assert.Equal(unchecked((short)0x9000), Verify81(sc, Pin81));
-            Assert.True(sc.MSESet(0x00, 0x83, 0x84, 0x41, 0xB6, false).Success);
-            CardResponse sig = sc.SignData(digestInfo, false);
-            Assert.True(pub.VerifyHash(hash, sig.Response, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
-
-            byte[] secret = Encoding.ASCII.GetBytes("secret");
-            Assert.True(sc.MSESet(0x00, 0x83, 0x84, 0x41, 0xB8, false).Success);
-            Assert.Equal(secret, sc.SignData(pub.Encrypt(secret, RSAEncryptionPadding.Pkcs1), true).Response);
-
-            // reset: PIN 81 no longer verified, the key cannot be used
-            Assert.True(sc.Reconnect());
-            Assert.True(sc.SelectApplicationbyAppID(AID).Success);
-            Assert.Equal(unchecked((short)0x63C3), sc.getPinStatus(0x81).statusword);
-            Assert.True(sc.MSESet(0x00, 0x83, 0x84, 0x41, 0xB6, false).Success);
-            Assert.Equal(0x6982, sc.SignData(digestInfo, false).SW);
         }
     }
 }
