@@ -222,6 +222,8 @@ namespace TCOSBrowserGateway.Tests
                 JToken answer = Ok(Run("showmessage", "", new { title = "Gateway", message = "Nachricht für " + typeAndButton[0], type = typeAndButton[0] }, Click(typeAndButton[1])));
                 Assert.Equal(typeAndButton[1], (string)answer["result"]);
             }
+            // without a type: the OK box
+            Assert.Equal("OK", (string)Ok(Run("showmessage", "", new { title = "Gateway", message = "Nachricht ohne Typ" }, Click("OK")))["result"]);
         }
 
         [Fact]
@@ -280,7 +282,28 @@ namespace TCOSBrowserGateway.Tests
             Assert.Equal(4, Code(Run("transmit", CARD, null)));
             Assert.Equal(4, Code(Run("getcertificate", CARD, new { aid = AID, ef = "C002", record = "x" })));
             Assert.Equal(4, Code(Run("getpinstatus", CARD, new { id = "01" })));
-            Assert.Equal(99, Code(Run("getcardstructure", CARD, null)));
+            Assert.Equal(4, Code(Run("getcardstructure", CARD, null)));
+        }
+
+        /// <summary>
+        /// an application that the card can't select: no PIN dialog, a communication error
+        /// </summary>
+        [Fact]
+        public void InitAndResetPinInAnUnknownApplication()
+        {
+            foreach (string action in new[] { "initpin", "resetpin" })
+            {
+                Assert.Equal(3, Code(Run(action, CARD, new { id = "81", aid = "D27600006699" }, Click("Cancel"))));
+            }
+        }
+
+        [Fact]
+        public void StringToByteReadsTwoHexDigits()
+        {
+            byte b;
+            Assert.True(BrowserCmdFactory.StringToByte("5A", out b));
+            Assert.Equal(0x5A, b);
+            Assert.False(BrowserCmdFactory.StringToByte("5G", out b));
         }
 
         [Fact]
@@ -291,7 +314,7 @@ namespace TCOSBrowserGateway.Tests
         }
 
         /// <summary>
-        /// the built exe as the browser starts it: two requests written at once, two framed answers, exit when stdin closes
+        /// the built exe as the browser starts it: a message that is no JSON and two requests written at once, two framed answers, exit when stdin closes
         /// </summary>
         [Fact]
         public void Exe_AnswersFramedRequestsOnItsPipes()
@@ -305,7 +328,7 @@ namespace TCOSBrowserGateway.Tests
             using (Process gateway = Process.Start(start))
             {
                 MemoryStream requests = new MemoryStream();
-                foreach (string request in new[] { "{\"action\":\"getversion\",\"id\":\"1\"}", "{\"action\":\"getcardinfo\",\"id\":\"2\",\"readername\":\"" + CARD + "\"}" })
+                foreach (string request in new[] { "not json", "{\"action\":\"getversion\",\"id\":\"1\"}", "{\"action\":\"getcardinfo\",\"id\":\"2\",\"readername\":\"" + CARD + "\"}" })
                 {
                     byte[] data = Encoding.UTF8.GetBytes(request);
                     requests.Write(BitConverter.GetBytes(data.Length), 0, 4);

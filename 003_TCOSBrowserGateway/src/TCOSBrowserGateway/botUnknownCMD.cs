@@ -116,7 +116,8 @@ namespace TCOSBrowserGateway
                 return BrowserCmdFactory.constructErrorNoReader(this.myData);
             } //End if (myCard == null)
 
-            bool readWithContent = Boolean.Parse((string)this.myData["payload"]["fileContent"]);
+            bool readWithContent;
+            if (!Boolean.TryParse((string)this.myData["payload"]?["fileContent"], out readWithContent)) return BrowserCmdFactory.constructErrorParam(this.myData);
 
             System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
             TCOS_CardManager.CardParser cParser = new TCOS_CardManager.CardParser(myCard, readWithContent);
@@ -290,7 +291,7 @@ namespace TCOSBrowserGateway
             MessageBoxButtons messageBoxButtons = MessageBoxButtons.OK;
             MessageBoxIcon messageBoxIcon = MessageBoxIcon.Information;
 
-            switch (type.ToLower())
+            switch (type?.ToLower())
             {
                 case "okcancel":
                     messageBoxButtons = MessageBoxButtons.OKCancel;
@@ -664,7 +665,11 @@ namespace TCOSBrowserGateway
             {
                 if (aid != "" && !soloreset)
                 {
-                   myCard.SelectApplicationbyAppID(aid);
+                   libSmartCard.CardResponse result = myCard.SelectApplicationbyAppID(aid);
+                   if (result.Success == false)
+                   {
+                       return BrowserCmdFactory.constructErrorComm(this.myData, result.ResponseHexString);
+                   } // End if (result.Success == false) 
                 } // End if (aid != "" && !soloreset) 
 
                 libSmartCard.Utility.PinRuleReturnValue pinResultCode;
@@ -759,7 +764,11 @@ namespace TCOSBrowserGateway
             {
                 if (aid != "")
                 {
-                    myCard.SelectApplicationbyAppID(aid);
+                    libSmartCard.CardResponse result = myCard.SelectApplicationbyAppID(aid);
+                    if (result.Success == false)
+                    {
+                        return BrowserCmdFactory.constructErrorComm(this.myData, result.ResponseHexString);
+                    } // End if (result.Success == false) 
                 } // End if (aid != "") 
 
                 libSmartCard.Utility.PinRuleReturnValue pinResultCode;
