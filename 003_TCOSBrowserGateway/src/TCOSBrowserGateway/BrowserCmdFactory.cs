@@ -23,9 +23,7 @@ namespace TCOSBrowserGateway
                 bByte = 0;
                 return false;
             }
-            System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
-            bByte = encoding.GetBytes(sData)[0];
-            return true;
+            return Byte.TryParse(sData, System.Globalization.NumberStyles.HexNumber, null, out bByte);
         }
 
         public static IBrowserCmd createBrowserCmD(JObject RequestData)

@@ -60,7 +60,11 @@ namespace libInterface
 
             // read message length
             byte[] buf = new byte[4];
-            int recv = stdin.Read(buf, 0, 4);
+            int recv = 0, r;
+            while (recv < 4 && (r = stdin.Read(buf, recv, 4 - recv)) > 0)
+            {
+                recv += r;
+            }
             if (recv == 0)
             {
                 return null;
@@ -113,7 +117,18 @@ namespace libInterface
                         return;
                     } // End if (buffer == null) 
 
-                    onCmdReceived?.Invoke(this, JObject.Parse(new string(buffer)));
+                    // a message that is no JSON object is skipped, the next one is read
+                    JObject request;
+                    try
+                    {
+                        request = JObject.Parse(new string(buffer));
+                    }
+                    catch (JsonReaderException)
+                    {
+                        continue;
+                    } // End Catch
+
+                    onCmdReceived?.Invoke(this, request);
                 }  // Whend 
 
 
