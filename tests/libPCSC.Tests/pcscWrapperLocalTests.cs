@@ -96,6 +96,23 @@ namespace libPCSC.Tests
         }
 
         [Fact]
+        public void ConnectTellsTheNegotiatedProtocol()
+        {
+            UIntPtr hContext = pcsc.EstablishContext();
+            try
+            {
+                UIntPtr protocol = (UIntPtr)(int)(Protocols.SCARD_PROTOCOL_T0 | Protocols.SCARD_PROTOCOL_T1);
+                UIntPtr hCard = pcsc.Connect(hContext, CardReader, (UIntPtr)(int)SCARD_ShareMode.SCARD_SHARE_SHARED, ref protocol);
+                Assert.Equal((UIntPtr)(int)Protocols.SCARD_PROTOCOL_T1, protocol);
+                pcsc.Disconnect(hCard, (UIntPtr)(int)SCARD_Disposition.SCARD_LEAVE_CARD);
+            }
+            finally
+            {
+                pcsc.ReleaseContext(hContext);
+            }
+        }
+
+        [Fact]
         public void ConnectToTheEmptyReaderThrows()
         {
             UIntPtr hContext = pcsc.EstablishContext();

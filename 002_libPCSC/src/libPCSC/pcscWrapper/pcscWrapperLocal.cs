@@ -19,10 +19,11 @@ namespace libPCSC.pcscWrapper
         #region PCSC
        
         #region SetProtocol
-        private static UIntPtr dProtocol = (UIntPtr)3;             // default Protocol (Protocol required when card is inserted at Reader)
+        private static UIntPtr dPreferredProtocol = (UIntPtr)3;    // default Protocol (Protocol required when card is inserted at Reader)
+        private static UIntPtr dProtocol = dPreferredProtocol;     // active protocol of the last connect
         public static void SetProtocol(Protocols protocol)
         {
-            dProtocol = (UIntPtr)(int)protocol;
+            dProtocol = dPreferredProtocol = (UIntPtr)(int)protocol;
         }
 
         #endregion
@@ -844,7 +845,7 @@ namespace libPCSC.pcscWrapper
         public UIntPtr Connect(UIntPtr hContext, string sReader)
         {
             // veriable for protocol
-            UIntPtr dProtocol = GetProtocol();
+            UIntPtr dProtocol = dPreferredProtocol;
 
             UIntPtr ret;
             // try to connect in appropriate protocol
@@ -890,7 +891,7 @@ namespace libPCSC.pcscWrapper
             // throw an exception if SCARD_S_NO_SUCCESS is returned
             if (ReturnValues.IsRet(Rec, PCSC_RETURN.SCARD_S_SUCCESS))
             {
-                pcscWrapperLocal.dProtocol = dProtocol;
+                pcscWrapperLocal.dProtocol = dwProtocol = dProtocol;
                 return hCard;
             }
             else
@@ -1108,7 +1109,8 @@ namespace libPCSC.pcscWrapper
 
                 pcscLog.LogResult(ReturnValues.UIntRet(Rec));
 
-                ReturnValues.IsRet(Rec, PCSC_RETURN.SCARD_S_SUCCESS);
+                if (!ReturnValues.IsRet(Rec, PCSC_RETURN.SCARD_S_SUCCESS))
+                    return new TerminalFeatures();
 
                 return new TerminalFeatures(Response,ResponseLength);
             }
