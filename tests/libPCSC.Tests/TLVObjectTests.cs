@@ -21,6 +21,11 @@ namespace libPCSC.Tests
             Assert.False(fcp.hasSubObject(0x84));
             Assert.Null(fcp.getSubObject(0x84));
             Assert.True(fcp.WellFormed);
+
+            // a child with a two-byte tag: 70 { 5F20 "AB", 5A 01 }
+            TLVObject record = new TLVObject(Hex("7008 5F20024142 5A0101"));
+            Assert.Equal(2, record.getSubObjects().Length);
+            Assert.Equal(Hex("01"), record.getSubObject(0x5A).Value);
         }
 
         [Fact]

@@ -211,7 +211,7 @@ namespace libPCSC
                 else
                 //primitive
                 {
-                    return (Length == LenTLV - 1 - LenLen);
+                    return (Length == LenTLV - TagLen - LenLen);
                 }
 
 
@@ -313,7 +313,8 @@ namespace libPCSC
         {
             get
             {
-                return (BERType)Enum.Parse(typeof(BERType), Tag.ToString());
+                // universal tag number: without the constructed bit (0x30 SEQUENCE, 0x31 SET)
+                return (BERType)Enum.Parse(typeof(BERType), (Tag & ~0x20).ToString());
             }
         }
 
@@ -444,27 +445,28 @@ namespace libPCSC
                 {
                     int iLenLen = 0;
                     int iLenTLV = 0;
+                    int iTagLen = (t[iOffCur] & 0x1F) != 0x1F ? 1 : ((t[iOffCur + 1] & 0x80) != 0x80 ? 2 : 3); //tag is 1, 2 or 3 bytes, as in TagLen
 
-                    if (t[iOffCur + 1] == 0x81)
+                    if (t[iOffCur + iTagLen] == 0x81)
                     {
-                        iLenTLV += t[iOffCur + 2];
+                        iLenTLV += t[iOffCur + iTagLen + 1];
                         iLenLen = 2;
                     }
-                    else if (t[iOffCur + 1] == 0x82)
+                    else if (t[iOffCur + iTagLen] == 0x82)
                     {
-                        iLenTLV += (t[iOffCur + 2] << 8) + (t[iOffCur + 3]);
+                        iLenTLV += (t[iOffCur + iTagLen + 1] << 8) + (t[iOffCur + iTagLen + 2]);
                         iLenLen = 3;
                     }
                     else
                     {
-                        iLenTLV += t[iOffCur + 1];
+                        iLenTLV += t[iOffCur + iTagLen];
                         iLenLen = 1;
                     }
 
                     if ((t[iOffCur] == bTag) | bStoreAll)
                     {
-                        byte[] btlv = new byte[1 + iLenTLV + iLenLen];
-                        for (int i = 0; i < 1 + iLenTLV + iLenLen; i++)
+                        byte[] btlv = new byte[iTagLen + iLenTLV + iLenLen];
+                        for (int i = 0; i < iTagLen + iLenTLV + iLenLen; i++)
                         {
                             btlv[i] = t[iOffCur + i];
                         }
@@ -472,7 +474,7 @@ namespace libPCSC
                         tlist.Add(new TLVObject(btlv));
                     }
 
-                    iOffCur = iOffCur + 1 + iLenTLV + iLenLen;
+                    iOffCur = iOffCur + iTagLen + iLenTLV + iLenLen;
 
                 }
 
@@ -560,14 +562,14 @@ namespace libPCSC
 
             byte[] length = generateTLVLength(Value);
 
-            byte[] TLVObject = new byte[2 + length.Length + Value.Length];
+            byte[] TLVObject = new byte[2 + length.Length + (Value == null ? 0 : Value.Length)];
 
             TLVObject[0] = HelperClass.HiByte(Tag);
             TLVObject[1] = HelperClass.LoByte(Tag);
 
             length.CopyTo(TLVObject, 2);
 
-            Value.CopyTo(TLVObject, length.Length + 2);
+            Value?.CopyTo(TLVObject, length.Length + 2);
 
 
             return TLVObject;
