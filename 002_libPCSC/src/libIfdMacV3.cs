@@ -1,5 +1,5 @@
 public class libIfdMacV3 {
-  public static SWIGTYPE_p_RESPONSECODE ReadDataBlock(SWIGTYPE_p_DWORD Lun,string pFile,string pData,SWIGTYPE_p_int iLen) {
+  public static SWIGTYPE_p_RESPONSECODE ReadDataBlock(SWIGTYPE_p_DWORD Lun,string pFile,System.Text.StringBuilder pData,SWIGTYPE_p_int iLen) {
     SWIGTYPE_p_RESPONSECODE ret=new SWIGTYPE_p_RESPONSECODE(libIfdMacV3PINVOKE.ReadDataBlock(SWIGTYPE_p_DWORD.getCPtr(Lun),pFile,pData,SWIGTYPE_p_int.getCPtr(iLen)),true);
     if ( libIfdMacV3PINVOKE.SWIGPendingException.Pending )
       throw libIfdMacV3PINVOKE.SWIGPendingException.Retrieve();
@@ -27,7 +27,7 @@ public class libIfdMacV3 {
     SWIGTYPE_p_DWORD ret=new SWIGTYPE_p_DWORD(libIfdMacV3PINVOKE.CardsPresent(),true);
     return ret;
   }
-  public static SWIGTYPE_p_RESPONSECODE CardTransmitV1(string pcInData,int iLenInData,string pcOutData,SWIGTYPE_p_int iLenOutData) {
+  public static SWIGTYPE_p_RESPONSECODE CardTransmitV1(string pcInData,int iLenInData,System.Text.StringBuilder pcOutData,SWIGTYPE_p_int iLenOutData) {
     SWIGTYPE_p_RESPONSECODE ret=new SWIGTYPE_p_RESPONSECODE(libIfdMacV3PINVOKE.CardTransmitV1(pcInData,iLenInData,pcOutData,SWIGTYPE_p_int.getCPtr(iLenOutData)),true);
     return ret;
   }
@@ -71,7 +71,7 @@ public class libIfdMacV3 {
     SWIGTYPE_p_RESPONSECODE ret=new SWIGTYPE_p_RESPONSECODE(libIfdMacV3PINVOKE.ReadConfigFile(),true);
     return ret;
   }
-  public static SWIGTYPE_p_RESPONSECODE CardTransmit(string pcInData,int iLenInData,string pcOutData,SWIGTYPE_p_int iLenOutData) {
+  public static SWIGTYPE_p_RESPONSECODE CardTransmit(string pcInData,int iLenInData,System.Text.StringBuilder pcOutData,SWIGTYPE_p_int iLenOutData) {
     SWIGTYPE_p_RESPONSECODE ret=new SWIGTYPE_p_RESPONSECODE(libIfdMacV3PINVOKE.CardTransmit(pcInData,iLenInData,pcOutData,SWIGTYPE_p_int.getCPtr(iLenOutData)),true);
     return ret;
   }

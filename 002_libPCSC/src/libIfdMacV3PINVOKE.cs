@@ -107,7 +107,7 @@ internal class libIfdMacV3PINVOKE {
     private static int numExceptionsPending=0;
   }
   [DllImport("libIfdMacV3", EntryPoint="CSharp_ReadDataBlock")]
-  public static extern IntPtr ReadDataBlock(HandleRef p0,string p1,string p2,HandleRef p3);
+  public static extern IntPtr ReadDataBlock(HandleRef p0,string p1,System.Text.StringBuilder p2,HandleRef p3);
   [DllImport("libIfdMacV3", EntryPoint="CSharp_WriteDataBlock")]
   public static extern IntPtr WriteDataBlock(HandleRef p0,string p1,string p2,int p3);
   [DllImport("libIfdMacV3", EntryPoint="CSharp_CardInit")]
@@ -117,7 +117,7 @@ internal class libIfdMacV3PINVOKE {
   [DllImport("libIfdMacV3", EntryPoint="CSharp_CardsPresent")]
   public static extern IntPtr CardsPresent();
   [DllImport("libIfdMacV3", EntryPoint="CSharp_CardTransmitV1")]
-  public static extern IntPtr CardTransmitV1(string p0,int p1,string p2,HandleRef p3);
+  public static extern IntPtr CardTransmitV1(string p0,int p1,System.Text.StringBuilder p2,HandleRef p3);
   [DllImport("libIfdMacV3", EntryPoint="CSharp_CardInitV1")]
   public static extern IntPtr CardInitV1();
   [DllImport("libIfdMacV3", EntryPoint="CSharp_CardResetV1")]
@@ -139,7 +139,7 @@ internal class libIfdMacV3PINVOKE {
   [DllImport("libIfdMacV3", EntryPoint="CSharp_ReadConfigFile")]
   public static extern IntPtr ReadConfigFile();
   [DllImport("libIfdMacV3", EntryPoint="CSharp_CardTransmit")]
-  public static extern IntPtr CardTransmit(string p0,int p1,string p2,HandleRef p3);
+  public static extern IntPtr CardTransmit(string p0,int p1,System.Text.StringBuilder p2,HandleRef p3);
   protected class SWIGStringHelper {
     public delegate string SWIGStringDelegate(string message);
     [DllImport("libIfdMacV3", EntryPoint="SWIGRegisterStringCallback_libIfdMacV3")]

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using Xunit;
 
 namespace libPCSC.Tests
@@ -14,6 +15,14 @@ namespace libPCSC.Tests
 
             Assert.Equal((UIntPtr)0x42330006u, new TerminalFeatures(response, (UIntPtr)12).VerifyPinDirect);
             Assert.Equal(UIntPtr.Zero, new TerminalFeatures(response, (UIntPtr)10).VerifyPinDirect);
+        }
+
+        [Fact]
+        public void PinVerifyStructureHasThePcscLayout()
+        {
+            // 12 bytes of settings, the 3-byte T=1 prologue, the 4-byte data length, then the data
+            Assert.Equal(15, (int)Marshal.OffsetOf(typeof(CCID_PIN_VERIFY_STRUCTURE), "ulDataLength"));
+            Assert.Equal(19 + 256, Marshal.SizeOf(typeof(CCID_PIN_VERIFY_STRUCTURE)));
         }
     }
 }

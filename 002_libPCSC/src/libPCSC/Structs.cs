@@ -14,7 +14,7 @@ namespace libPCSC
         public string Description;
     }
 
-	[StructLayout(LayoutKind.Sequential)]
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
 	[Serializable]
 	public struct CCID_PIN_VERIFY_STRUCTURE
 	{
@@ -37,7 +37,7 @@ namespace libPCSC
 		public byte bNumberMessage;                                                /* Number of messages to display for PIN verification */
 		public short wLangId;                                                      /* Language for messages */
 		public byte bMsgIndex;                                                     /* Message index (should be 00) */
-		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
 		public byte[] bTeoPrologue;                                                /* T=1 block prologue field to use (fill with
                                                                                    * 00) */
 		public int ulDataLength;                                                   /* length of Data to be sent to the ICC */

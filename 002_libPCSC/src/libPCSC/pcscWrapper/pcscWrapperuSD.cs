@@ -138,8 +138,7 @@ namespace libPCSC.pcscWrapper
                     mLog.Log(libPCSC.pcscWrapper.Translations.uSD_TestCardWriteF, LogLevel.Debug);
 
                     //  first test if we can write
-                    FileStream fsw;
-                    fsw = System.IO.File.OpenWrite(d.Name + sComFile);
+                    using FileStream fsw = System.IO.File.OpenWrite(d.Name + sComFile);
 
                     if (fsw != null)
                     {
@@ -153,8 +152,7 @@ namespace libPCSC.pcscWrapper
                                 mLog.Log(libPCSC.pcscWrapper.Translations.uSD_TestCardReadF, LogLevel.Debug);
 
                                 //  test if we can read
-                                FileStream fsr;
-                                fsr = System.IO.File.OpenWrite(d.Name + sComFile2);
+                                using FileStream fsr = System.IO.File.OpenWrite(d.Name + sComFile2);
                                 if (fsr != null)
                                 {
                                     mLog.Log(libPCSC.pcscWrapper.Translations.uSD_TestCardCanRead, LogLevel.Debug);
@@ -247,7 +245,7 @@ namespace libPCSC.pcscWrapper
                 Array.Copy(data, uSDData, data.Length);
 
                 //  write data to file
-                FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Write, FileShare.Write, iMaxDataSize, FileOptions.WriteThrough | FILE_FLAG_NO_BUFFERING);
+                using FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Write, FileShare.Write, iMaxDataSize, FileOptions.WriteThrough | FILE_FLAG_NO_BUFFERING);
                 fs.Write(uSDData, 0, uSDData.Length);
                 fs.Flush();
                 fs.Close();
@@ -266,7 +264,7 @@ namespace libPCSC.pcscWrapper
             //  read answer from answer file
             try
             {
-                FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read, iMaxDataSize, FileOptions.WriteThrough | FILE_FLAG_NO_BUFFERING);
+                using FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read, iMaxDataSize, FileOptions.WriteThrough | FILE_FLAG_NO_BUFFERING);
 
                 mLog.Log(libPCSC.pcscWrapper.Translations.uSD_Read_OpenedFile, LogLevel.Debug);
 
