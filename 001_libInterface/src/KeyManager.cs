@@ -668,9 +668,9 @@ namespace libInterface
       CardResponse RCount;
       if ((RCount = card.SelectApplicationbyAppID(k.Aid)).Success == false)
         return RCount;
-      if (((RCount = card.SelectFilebyID(k.PublicKeyFile)).Success == true) && (card.deleteFile().Success == false))
+      if (((RCount = card.SelectFilebyID(k.PublicKeyFile)).Success == true) && ((RCount = card.deleteFile()).Success == false))
         return RCount;
-      if (((RCount = card.SelectFilebyID(k.PrivateKeyFile)).Success == true) && (card.deleteFile().Success == false))
+      if (((RCount = card.SelectFilebyID(k.PrivateKeyFile)).Success == true) && ((RCount = card.deleteFile()).Success == false))
         return RCount;
       if (!keyDRecordSetup(k, Math.Max(r.pubExponent.Length, 8), r.keySizeInBits))
         return new CardResponse(0, 0, null, StringTable.GetString254(), StringTable.GetString255());

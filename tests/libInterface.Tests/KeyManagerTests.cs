@@ -53,5 +53,14 @@ namespace libInterface.Tests
             Assert.Equal(inCert, KeyManager.getPublicFromTCOSPublicKey(tcos, k, false));
             Assert.Equal(new byte[] { 0 }.Concat(inCert), KeyManager.getPublicFromTCOSPublicKey(tcos, k, true));
         }
+
+        [Fact]
+        public void GenerateAndInsertRSAFailsWhenTheOldKeyFileIsNotDeleted()
+        {
+            // the MF is selected as public key file, but the card does not delete it
+            KeyInfo k = new KeyInfo() { Aid = CardFixture.AID, PublicKeyFile = "3F00", PrivateKeyFile = "5202", KeysizeinBitsRSA = 1024 };
+
+            Assert.False(new KeyManager(fx.Card, Languages.English).GenerateAndInsertRSA(k));
+        }
     }
 }
