@@ -84,14 +84,10 @@ namespace libInterface
 
     public static ECCKeyData getSecretfromPrivateKeyECC(ECDsa PrivateKey, ECDsa PublicKey)
     {
-      AsymmetricAlgorithm EnumerateKey = PrivateKey;
       ECCKeyData key = new ECCKeyData();
       key.privateKey = PrivateKey;
       key.publicKey = PrivateKey.ExportParameters(false).Q;
       key.keySizeInBits = PrivateKey.KeySize;
-
-      XmlDocument xmlDoc = new XmlDocument();
-      xmlDoc.LoadXml(EnumerateKey.ToXmlString(true));
 
       return key;
     }

@@ -62,5 +62,31 @@ namespace libInterface.Tests
 
             Assert.False(new KeyManager(fx.Card, Languages.English).GenerateAndInsertRSA(k));
         }
+
+        /// <summary>
+        /// An EC key that only gives its public point (Mono has no ECDsa implementation)
+        /// </summary>
+        private class PointKey : ECDsa
+        {
+            public PointKey() { KeySizeValue = 256; }
+            public override byte[] SignHash(byte[] hash) { return null; }
+            public override bool VerifyHash(byte[] hash, byte[] signature) { return false; }
+            public override ECParameters ExportParameters(bool includePrivateParameters)
+            {
+                return new ECParameters { Q = new ECPoint { X = new byte[] { 1, 2 }, Y = new byte[] { 3, 4 } } };
+            }
+        }
+
+        [Fact]
+        public void GetSecretFromPrivateKeyECCGivesThePublicPointAndTheSize()
+        {
+            PointKey key = new PointKey();
+
+            ECCKeyData data = KeyManager.getSecretfromPrivateKeyECC(key, key);
+
+            Assert.Equal(new byte[] { 1, 2 }, data.publicKey.X);
+            Assert.Equal(new byte[] { 3, 4 }, data.publicKey.Y);
+            Assert.Equal(256, data.keySizeInBits);
+        }
     }
 }
