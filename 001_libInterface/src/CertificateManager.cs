@@ -1316,7 +1316,7 @@ namespace libInterface
 
                 int iFileSize = fcp.FileSize;
                 //Das Zertifikat der verwendet Receipt wird gelöscht auf true setzen
-                if (deletable)
+                if (deletable && (RNR == ""))
                 {
                     FCP fcpCert;
                     if (myCard.getMajorVersion() == 3)

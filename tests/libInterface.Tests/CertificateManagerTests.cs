@@ -2,6 +2,7 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using libSmartCard;
 using libSmartCard.Types;
+using libSmartCard.UI;
 using Xunit;
 
 namespace libInterface.Tests
@@ -58,6 +59,21 @@ namespace libInterface.Tests
 
             Assert.True(CertificateManager.deleteCertificate(fx.Card, CardFixture.AID, "C0F1", null, true).Success);
             Assert.Null(CertificateManager.LoadCert(fx.Card, CardFixture.AID, "C0F1"));
+        }
+
+        [Fact]
+        public void ImportCertOnlyUpdatesTheRecordOfADeletableRecordFile()
+        {
+            X509Certificate2 cert = new X509Certificate2(CardFixture.MakeP12("Record", "pw"), "pw");
+            fx.Card.SelectApplicationbyAppID(CardFixture.AID);
+            Assert.True(fx.Card.createFile(fx.Card.createRecordFCP(2048, 0xC0F2, 2048, 1, 0, FileDescriptor.RSAKey, LifeCycleStatus.Operational_Activated, InternalFileType.WorkEF, false, false, ACL.TCOS3_ALL)).Success);
+            Assert.True(fx.Card.appendRecord(new byte[] { 0 }).Success);
+
+            Assert.True(CertificateManager.importCertOnly(cert, Languages.English, fx.Card, CardFixture.AID, "C0F2", "1", true));
+            fx.Card.SelectFilebyID("C0F2");
+            Assert.Equal(cert.RawData, fx.Card.readRecord(1).Response);
+
+            Assert.True(fx.Card.deleteFile("C0F2").Success);
         }
 
         [Theory]
