@@ -319,7 +319,7 @@ namespace libInterface
         protected void showDeactivated()
         {
             ucDocView view = new ucDocView(Text + StringTable.GetString367(), myLanguage);
-            view.setString(StringTable.GetString168() + Description + StringTable.GetString168() + myLanguage.getOrNot(inactive));
+            view.setString(StringTable.GetString168() + Description + StringTable.GetString168() + (myLanguage != null ? myLanguage.getOrNot(inactive) : inactive));
             throwUserControlChanged(this, new UserControlChangedArgs(view));
         }
 

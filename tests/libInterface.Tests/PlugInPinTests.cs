@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using libSmartCard.UI;
 using Xunit;
 
@@ -9,6 +10,19 @@ namespace libInterface.Tests
         private class TestPlugIn : PlugInPin
         {
             public TestPlugIn() : base("Test", "", "", "", 1, "", 1, "Card PIN", new LanguageManager(Languages.English)) { }
+            public override bool isCompatible() { return true; }
+            public override bool isInstalled() { return true; }
+            public override bool InstallApp() { return true; }
+            public override bool UnInstallApp() { return true; }
+            public override Type getType() { return GetType(); }
+        }
+
+        /// <summary>
+        /// A plug-in made with the constructor that takes no language manager
+        /// </summary>
+        private class PlainPlugIn : PlugInBase
+        {
+            public PlainPlugIn() : base("Plain", "Plain plug-in", "", "Not active", 1, "") { }
             public override bool isCompatible() { return true; }
             public override bool isInstalled() { return true; }
             public override bool InstallApp() { return true; }
@@ -32,6 +46,19 @@ namespace libInterface.Tests
 
             plugIn.GlobalCardControlEvent(new GlobalCardControlArgs(ControlCode.PinStatus, null));
             Assert.False(plugIn.LoggedIn);
+        }
+
+        [Fact]
+        public void TheDisabledNodeOfAPlugInWithoutLanguageManagerShowsTheDeactivatedView()
+        {
+            PlainPlugIn plugIn = new PlainPlugIn();
+            UserControl view = null;
+            plugIn.UserControlChanged += (s, e) => view = e.NewControl;
+            TreeNode root = new TreeNode("root");
+            root.Nodes.Add(plugIn.DisabledNode);
+
+            Assert.True(plugIn.NodeSelected(plugIn.DisabledNode));
+            Assert.IsType<ucDocView>(view);
         }
     }
 }
