@@ -102,8 +102,10 @@ namespace libInterface
             if (VersionInfo.UsePinPad)
             {
                 PinLoginDelegate loginCall = new PinLoginDelegate(UIFunctions.doPinLogin);
-                IAsyncResult ir = loginCall.BeginInvoke(currentPinId, pinName.Name, this.myCard, 6, 20, true, this.VersionInfo.PathToConfig, false, out ruleResult, new AsyncCallback(this.ClosePinPadDialog), null);
+                IAsyncResult ir = null;
                 pinPadDialog = new PinEnterPinPad(StringTable.GetString423() + pinName.Name + StringTable.GetString424());
+                // the login starts once the dialog is shown, so that its end always finds the dialog to close
+                pinPadDialog.Shown += (sender, e) => ir = loginCall.BeginInvoke(currentPinId, pinName.Name, this.myCard, 6, 20, true, this.VersionInfo.PathToConfig, false, out ruleResult, new AsyncCallback(this.ClosePinPadDialog), null);
                 pinPadDialog.ShowDialog();
                 returnValue = loginCall.EndInvoke(out ruleResult, ir);
             }

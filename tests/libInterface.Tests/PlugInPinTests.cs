@@ -1,12 +1,21 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using libSmartCard.UI;
 using Xunit;
 
 namespace libInterface.Tests
 {
+    [Collection("Card")]
     public class PlugInPinTests
     {
+        private readonly CardFixture fx;
+
+        public PlugInPinTests(CardFixture fixture)
+        {
+            fx = fixture;
+        }
+
         private class TestPlugIn : PlugInPin
         {
             public TestPlugIn() : base("Test", "", "", "", 1, "", 1, "Card PIN", new LanguageManager(Languages.English)) { }
@@ -28,6 +37,32 @@ namespace libInterface.Tests
             public override bool InstallApp() { return true; }
             public override bool UnInstallApp() { return true; }
             public override Type getType() { return GetType(); }
+        }
+
+        /// <summary>
+        /// PinEnterIfNeeded with the pin pad on a thread of its own: its result or exception, null when it has not ended
+        /// within 20 s (its dialog stays open)
+        /// </summary>
+        private object PinEnterOnPinPad(TestPlugIn plugIn)
+        {
+            Assert.True(plugIn.Initialize(fx.Card, new VersionInformation() { UsePinPad = true }));
+            object result = null;
+            Thread t = new Thread(() =>
+            {
+                try
+                {
+                    result = plugIn.PinEnterIfNeeded(true);
+                }
+                catch (Exception e)
+                {
+                    result = e;
+                }
+            });
+            t.IsBackground = true;
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join(20000);
+            return result;
         }
 
         [Fact]
@@ -59,6 +94,16 @@ namespace libInterface.Tests
 
             Assert.True(plugIn.NodeSelected(plugIn.DisabledNode));
             Assert.IsType<ucDocView>(view);
+        }
+
+        [Fact]
+        public void PinEnterIfNeededOnAReaderWithoutPinPadEndsAndClosesItsDialog()
+        {
+            PlugInBase.myGlobals = new GlobalPins();
+            PlugInBase.myGlobals.Pins.Add(new PinInfo("1", "Card PIN", "", true));
+
+            // the stand-in's reader has no pin pad: the login ends at once
+            Assert.Equal(false, PinEnterOnPinPad(new TestPlugIn()));
         }
     }
 }
