@@ -99,6 +99,10 @@ namespace libInterface
                     myCard.SelectApplicationbyAppID(pinName.AID);
                 }
             }
+            else // the global settings do not know the PIN: the plug-in's own PIN name
+            {
+                pinName = new PinInfo(currentPinId.ToString(StringTable.GetString422()), currentPinName, StringTable.GetString11(), true);
+            }
             if (VersionInfo.UsePinPad)
             {
                 PinLoginDelegate loginCall = new PinLoginDelegate(UIFunctions.doPinLogin);

@@ -105,5 +105,13 @@ namespace libInterface.Tests
             // the stand-in's reader has no pin pad: the login ends at once
             Assert.Equal(false, PinEnterOnPinPad(new TestPlugIn()));
         }
+
+        [Fact]
+        public void PinEnterIfNeededNeedsNoGlobalPinInfo()
+        {
+            PlugInBase.myGlobals = new GlobalPins();
+
+            Assert.Equal(false, PinEnterOnPinPad(new TestPlugIn()));
+        }
     }
 }
