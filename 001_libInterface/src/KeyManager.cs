@@ -478,6 +478,7 @@ namespace libInterface
         var key = CngKey.Create(ECCAlgo, kTarget.Name, creationparameters);
         byte[] privateKey = key.Export(CngKeyBlobFormat.EccPrivateBlob);
         byte[] publicKey = key.Export(CngKeyBlobFormat.EccPublicBlob);
+        key.Delete();
         List<byte> dpubarray = new List<byte>();
         dpubarray.AddRange(publicKey.Skip(8));
         dpubarray.Add(0x04);
