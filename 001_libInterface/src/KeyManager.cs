@@ -480,14 +480,12 @@ namespace libInterface
         byte[] publicKey = key.Export(CngKeyBlobFormat.EccPublicBlob);
         key.Delete();
         List<byte> dpubarray = new List<byte>();
-        dpubarray.AddRange(publicKey.Skip(8));
         dpubarray.Add(0x04);
+        dpubarray.AddRange(publicKey.Skip(8));
         publicKey = dpubarray.ToArray();
-        Array.Reverse(publicKey);
         var dprivarray = new List<byte>();
-        dprivarray.AddRange(privateKey.Skip(8));
+        dprivarray.AddRange(privateKey.Skip(8 + 2 * BitConverter.ToInt32(privateKey, 4)));
         privateKey = dprivarray.ToArray();
-        Array.Reverse(privateKey);
         ECCBundle k = new ECCBundle(privateKey, publicKey);
         return importECC(kTarget, k);
       }
