@@ -45,7 +45,7 @@ namespace libInterface
             }
             catch (System.Exception)
             {
-                initialized = false;
+                return initialized = false;
             }
             return initialized = true;
         }
