@@ -112,6 +112,7 @@ namespace libInterface
                 pinPadDialog.Shown += (sender, e) => ir = loginCall.BeginInvoke(currentPinId, pinName.Name, this.myCard, 6, 20, true, this.VersionInfo.PathToConfig, false, out ruleResult, new AsyncCallback(this.ClosePinPadDialog), null);
                 pinPadDialog.ShowDialog();
                 returnValue = loginCall.EndInvoke(out ruleResult, ir);
+                pinPadDialog.Dispose();
             }
             else
             {
