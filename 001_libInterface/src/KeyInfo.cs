@@ -826,9 +826,6 @@ namespace libInterface
                     return null;
                 DataSet setXML = new DataSet();
                 setXML.ReadXml(myVersion.PathToConfig + StringTable.GetString260()); //get data from last product info file
-                byte usedCardPin = 0;
-                byte usedCardResetPin = 1;
-                string defaultNullPin = StringTable.GetString11();
                 int rank = 0;
                 KeyArray.Clear();
                 foreach (DataRow productinfo in setXML.Tables[StringTable.GetString261()].Rows) //search in the last File
@@ -841,6 +838,9 @@ namespace libInterface
                         int cardTcosMinVersion = 0;
                         bool globalpform = false;
                         bool CertDeletable = true;
+                        byte usedCardPin = 0;
+                        byte usedCardResetPin = 1;
+                        string defaultNullPin = StringTable.GetString11();
 
                         if (productinfo[StringTable.GetString263()] != DBNull.Value) //this key-information in the last file means that there is a "X.Y" card to match 
                         {
