@@ -131,7 +131,9 @@ namespace libInterface
                 Log(sbOutput.ToString());
             }
 
-            return process.ExitCode;
+            int exitCode = process.ExitCode;
+            process.Dispose();
+            return exitCode;
         }
 
         public static bool checkSSL(string Path)
@@ -211,7 +213,7 @@ namespace libInterface
 
             if (!string.IsNullOrEmpty(e.Data))
             {
-                sbOutput.Append(Environment.NewLine + rg.GetString144() + e.Data);
+                lock (sbOutput) sbOutput.Append(Environment.NewLine + rg.GetString144() + e.Data);
             }
         }
 
@@ -221,7 +223,7 @@ namespace libInterface
 
             if (!string.IsNullOrEmpty(e.Data))
             {
-                sbOutput.Append(Environment.NewLine + rg.GetString144() + e.Data);
+                lock (sbOutput) sbOutput.Append(Environment.NewLine + rg.GetString144() + e.Data);
             }
         }
 
