@@ -358,6 +358,11 @@ namespace libInterface
             FL.Log(StringTable.GetString235(), LogLevel.Debug);
             result = true;
           }
+          else
+          {
+            FL.Log(StringTable.GetString236(), LogLevel.Error);
+            deleteCertificate(myKeyInfo);
+          }
         }
         else
         {
