@@ -445,7 +445,7 @@ namespace libPCSC
                 {
                     int iLenLen = 0;
                     int iLenTLV = 0;
-                    int iTagLen = (t[iOffCur] & 0x1F) != 0x1F ? 1 : ((t[iOffCur + 1] & 0x80) != 0x80 ? 2 : 3); //tag is 1, 2 or 3 bytes, as in TagLen
+                    int iTagLen = new TLVObject(new byte[] { t[iOffCur], t[iOffCur + 1] }).TagLen; //tag is 1, 2 or 3 bytes
 
                     if (t[iOffCur + iTagLen] == 0x81)
                     {
