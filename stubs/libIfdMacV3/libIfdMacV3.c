@@ -1,6 +1,6 @@
 /*
  * Stand-in for libIfdMacV3, the macOS driver library of the Telesec microSD card,
- * which 002_libPCSC/src/libIfdMacV3.cs and libIfdMacV3PINVOKE.cs bind through SWIG.
+ * which libPCSC/src/libIfdMacV3.cs and libIfdMacV3PINVOKE.cs bind through SWIG.
  * It is NOT the driver: it exports the same entry points so that the binding runs on
  * Linux/Mono, and answers as a driver with its one card present (init and reset succeed).
  * No card stands behind it, so calls that exchange data with a card answer IFD_NOT_SUPPORTED.
