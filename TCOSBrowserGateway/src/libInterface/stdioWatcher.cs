@@ -30,7 +30,7 @@ namespace libInterface
 		#region private helper methods
         static private int le2int(byte[] data)
         {
-            return (int)((data[3] << 24) | (data[2] << 16) | (data[1] << 8) | data[0]);
+            return (data[3] << 24) | (data[2] << 16) | (data[1] << 8) | data[0];
         } // End Function le2int
 
         static private byte[] int2le(int data)
