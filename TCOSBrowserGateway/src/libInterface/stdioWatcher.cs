@@ -92,10 +92,6 @@ namespace libInterface
             byte[] response = Encoding.UTF8.GetBytes(strData);
             byte[] len = int2le(response.Length);
 
-            List<byte> buffer = new List<byte>();
-            buffer.AddRange(len);
-            buffer.AddRange(response);
-
             Stream stdout = Console.OpenStandardOutput();
             stdout.Write(len, 0, len.Length);
             stdout.Write(response, 0, response.Length);
