@@ -1078,7 +1078,7 @@ namespace TCOSBrowserGateway
 
                 if (record != "")
                 {
-                    result = myCard.readRecord((int)irecord);
+                    result = myCard.readRecord(irecord);
                 }
                 else
                 {
