@@ -20,9 +20,9 @@ namespace libPCSC.pcscWrapper
         /// </summary>
         private static nuint CardHandle = 2;
 
-        private static string sComFile = WinDbg.KernelDebugger.key_StreamDebugger;
+        private static string sComFile = microSdFiles.DataFile;
 
-        private static string sComFile2 = WinDbg.KernelDebugger.key_StreamDebugger2;
+        private static string sComFile2 = microSdFiles.StatusFile;
 
         private static int iMaxDataSize = 512;
 
