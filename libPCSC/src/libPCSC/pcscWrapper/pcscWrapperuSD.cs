@@ -1,4 +1,3 @@
-using libPCSC.pcscWrapper.microSdConfig;
 using System;
 using System.IO;
 using System.Threading;

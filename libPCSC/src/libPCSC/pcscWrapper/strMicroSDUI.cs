@@ -14,8 +14,3 @@ namespace libPCSC.pcscWrapper
         internal static string getMySdName => ba.bl.aU();
     }
 }
-
-// Namespace of the microSD configuration that pcscWrapperuSD imports (the configuration is read from the resource raw_microSD_ini)
-namespace libPCSC.pcscWrapper.microSdConfig
-{
-}
