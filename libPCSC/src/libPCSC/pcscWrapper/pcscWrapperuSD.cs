@@ -538,9 +538,8 @@ namespace libPCSC.pcscWrapper
                 if (hContext == ReadOnlyhContext && sReader == MyConfig.MyName)
                 {
                     int state = testUSDAvail() ? WinSCard.SCARD_STATE_CHANGED | WinSCard.SCARD_STATE_PRESENT | WinSCard.SCARD_STATE_INUSE : WinSCard.SCARD_STATE_EMPTY;
-                    uint state2 = (uint)state;
                     retValue.dwEventState = (uint)state;
-                    retValue.dwCurrentState = state2;
+                    retValue.dwCurrentState = (uint)state;
                     retValue.szReader = MyConfig.MyName;
                     retValue.rgbAtr = MyConfig.MyATR;
                     retValue.cbAtr = (uint)retValue.rgbAtr.Length;
