@@ -48,12 +48,11 @@ namespace libPCSC.pcscRemote
             try
             {
                 sDecryptCommand = sCommand;
-                string[] array = sCommand.Split(new char[1]
+                string[] parts = sCommand.Split(new char[1]
                 {
                     '&'
                 });
-                string[] array2 = array;
-                foreach (string text in array2)
+                foreach (string text in parts)
                 {
                     if (text.ToUpper().StartsWith(ba.bl.aj()))
                     {
