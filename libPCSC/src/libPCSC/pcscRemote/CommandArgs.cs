@@ -71,7 +71,7 @@ namespace libPCSC.pcscRemote
                         sHash = text.Substring(5);
                     }
                 }
-                bValid = (HelperClass.HexStringToByte(sAPDUasString) != null && !(sAPDUasString == ba.bl.h()) && (int)dad >= 0 && (int)dad <= 3 && iID >= 0);
+                bValid = (HelperClass.HexStringToByte(sAPDUasString) != null && !(sAPDUasString == ba.bl.h()) && dad >= Target.ICC && dad <= Target.DRIVER && iID >= 0);
             }
             catch (Exception)
             {
