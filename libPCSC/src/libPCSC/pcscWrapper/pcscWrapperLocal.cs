@@ -19,7 +19,7 @@ namespace libPCSC.pcscWrapper
         #region PCSC
        
         #region SetProtocol
-        private static UIntPtr dPreferredProtocol = (UIntPtr)3;    // default Protocol (Protocol required when card is inserted at Reader)
+        private static UIntPtr dPreferredProtocol = (UIntPtr)(int)Protocols.SCARD_PROTOCOL_Tx;    // default Protocol (Protocol required when card is inserted at Reader)
         private static UIntPtr dProtocol = dPreferredProtocol;     // active protocol of the last connect
         public static void SetProtocol(Protocols protocol)
         {
