@@ -704,7 +704,7 @@ namespace libPCSC.pcscWrapper
 
                 if (!ReturnValues.IsRet(Rec64, PCSC_RETURN.SCARD_S_SUCCESS))
                 {
-                    rgReaderStates64[0].dwEventState = (ulong)readerChange.SCARD_STATE_UNKNOWN;
+                    rgReaderStates64[0].dwEventState = readerChange.SCARD_STATE_UNKNOWN;
                 }
 
                 return rgReaderStates64[0];
@@ -721,7 +721,7 @@ namespace libPCSC.pcscWrapper
 
             if (!ReturnValues.IsRet(Rec, PCSC_RETURN.SCARD_S_SUCCESS))
             {
-                 rgReaderStates[0].dwEventState = (uint)readerChange.SCARD_STATE_UNKNOWN;
+                 rgReaderStates[0].dwEventState = readerChange.SCARD_STATE_UNKNOWN;
             }
 
             return rgReaderStates[0];
