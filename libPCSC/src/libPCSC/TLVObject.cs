@@ -171,12 +171,12 @@ namespace libPCSC
                     return 0;
 
                 if (TagLen == 1)
-                    return (int)(t[0] & 0x1F);
+                    return t[0] & 0x1F;
 
                 if (TagLen == 2)
-                    return (int)(t[1] & 0x7F);
+                    return t[1] & 0x7F;
 
-                return (int)(t[1] & 0x7F) << 8 | t[2];
+                return (t[1] & 0x7F) << 8 | t[2];
             }
         }
 
