@@ -123,7 +123,7 @@ namespace libInterface
         {
             if (this.ShowNotify != null)
             {
-                this.ShowNotify(sender, new NotifyShowEventArgs(Header, new string[] { Message }, NotifyImages.Error, 5000));
+                this.ShowNotify(sender, new NotifyShowEventArgs(Header, new string[] { Message }, NotifyImages.Error, ErrorNotifyDuration));
             }
         }
 
@@ -131,7 +131,7 @@ namespace libInterface
         {
             if (this.ShowNotify != null)
             {
-                this.ShowNotify(sender, new NotifyShowEventArgs(Header, Message, NotifyImages.Error, 5000));
+                this.ShowNotify(sender, new NotifyShowEventArgs(Header, Message, NotifyImages.Error, ErrorNotifyDuration));
             }
         }
 
