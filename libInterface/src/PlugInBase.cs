@@ -355,12 +355,12 @@ namespace libInterface
         {
             if (myTopNode != null)
             {
-                TreeNode a = new TreeNode(sText);
-                a.Name = sName;
-                a.SelectedImageKey = a.ImageKey = sImageKey;
+                TreeNode child = new TreeNode(sText);
+                child.Name = sName;
+                child.SelectedImageKey = child.ImageKey = sImageKey;
                 if (myTopNode.Nodes[sName] == null)
                 {
-                    myTopNode.Nodes.Add(a);
+                    myTopNode.Nodes.Add(child);
                 }
             }
         }
