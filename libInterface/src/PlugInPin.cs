@@ -50,7 +50,7 @@ namespace libInterface
             return initialized = true;
         }
 
-        private delegate void PinPadCloseDelegate(IAsyncResult p0);
+        private delegate void PinPadCloseDelegate(IAsyncResult ar);
 
         public void changePin(byte PinID, string PinName)
         {
@@ -134,7 +134,7 @@ namespace libInterface
             }
             return false;
         }
-        void ClosePinPadDialog(IAsyncResult b)
+        void ClosePinPadDialog(IAsyncResult ar)
         {
             if (pinPadDialog != null)
             {
@@ -182,6 +182,6 @@ namespace libInterface
             }
         }
 
-        private delegate UIFunctions.LoginReturn PinLoginDelegate(byte p0, string p1, SmartCard p2, int p3, int p4, bool p5, string p6, bool p7, out PinRuleReturnValue p8);
+        private delegate UIFunctions.LoginReturn PinLoginDelegate(byte PinNr, string sPinName, SmartCard sc, int iMinLen, int iMaxLen, bool bPinPad, string sConfigPath, bool bIgnoreRules, out PinRuleReturnValue RuleResult);
     }
 }
