@@ -41,15 +41,15 @@ namespace libInterface
                 switch (ImageType)
                 {
                     case NotifyImages.Info:
-                        return ImageLibrary.GetBitmapOne();
+                        return ImageLibrary.GetInfoBitmap();
                     case NotifyImages.Ok:
-                        return ImageLibrary.GetBitmapTwo();
+                        return ImageLibrary.GetOkBitmap();
                     case NotifyImages.Warning:
-                        return ImageLibrary.GetBitmapThree();
+                        return ImageLibrary.GetWarningBitmap();
                     case NotifyImages.Error:
-                        return ImageLibrary.GetBitmapFour();
+                        return ImageLibrary.GetErrorBitmap();
                     default:
-                        return ImageLibrary.GetBitmapFive();
+                        return ImageLibrary.GetQuestionBitmap();
                 }
             }
         }

@@ -33,31 +33,31 @@ namespace Notifications
 			}
 		}
 
-		internal static Bitmap GetBitmapOne()
+		internal static Bitmap GetInfoBitmap()
 		{
 			object @object = ImageLibrary.ResourceManager.GetObject(StringTable.GetString362(), ImageLibrary.resourceCulture);
 			return (Bitmap)@object;
 		}
 
-		internal static Bitmap GetBitmapTwo()
+		internal static Bitmap GetOkBitmap()
 		{
 			object @object = ImageLibrary.ResourceManager.GetObject(StringTable.GetString363(), ImageLibrary.resourceCulture);
 			return (Bitmap)@object;
 		}
 
-		internal static Bitmap GetBitmapThree()
+		internal static Bitmap GetWarningBitmap()
 		{
 			object @object = ImageLibrary.ResourceManager.GetObject(StringTable.GetString364(), ImageLibrary.resourceCulture);
 			return (Bitmap)@object;
 		}
 
-		internal static Bitmap GetBitmapFour()
+		internal static Bitmap GetErrorBitmap()
 		{
 			object @object = ImageLibrary.ResourceManager.GetObject(StringTable.GetString365(), ImageLibrary.resourceCulture);
 			return (Bitmap)@object;
 		}
 
-		internal static Bitmap GetBitmapFive()
+		internal static Bitmap GetQuestionBitmap()
 		{
 			object @object = ImageLibrary.ResourceManager.GetObject(StringTable.GetString366(), ImageLibrary.resourceCulture);
 			return (Bitmap)@object;
