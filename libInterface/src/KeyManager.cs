@@ -59,13 +59,12 @@ namespace libInterface
 
     public static RSAKeyData getSecretfromPrivateKey(AsymmetricAlgorithm PrivateKey)
     {
-      AsymmetricAlgorithm EnumerateKey = PrivateKey;
       RSAKeyData key = new RSAKeyData();
       XmlNodeList keyParts;
       XmlDocument xmlDoc = new XmlDocument();
-      xmlDoc.LoadXml(EnumerateKey.ToXmlString(true));
+      xmlDoc.LoadXml(PrivateKey.ToXmlString(true));
       keyParts = xmlDoc.GetElementsByTagName(StringTable.GetString108());
-      key.keySizeInBits = EnumerateKey.KeySize;
+      key.keySizeInBits = PrivateKey.KeySize;
       key.Modulus = Convert.FromBase64String(keyParts.Item(0).InnerText);
       keyParts = xmlDoc.GetElementsByTagName(StringTable.GetString109());
       key.pubExponent = Convert.FromBase64String(keyParts.Item(0).InnerText);
